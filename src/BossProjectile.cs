@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class BossProjectile : MonoBehaviour
+{
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}
