@@ -38,9 +38,10 @@ public class BossCollision : MonoBehaviour
     {
         Rigidbody2D rb = collider.GetComponentInParent<Rigidbody2D>();
 
-        // The cooldown is reset only after this wait, so the 1 s starts when damage lands.
-        yield return new WaitForSeconds(hitTimerCounter);
+        // The cooldown is set before this wait, so contact in the meantime starts no second hit.
+        float wait = hitTimerCounter;
         hitTimerCounter = hitTimer;
+        yield return new WaitForSeconds(wait);
 
         // Same knockback as GhostProjectile: 35 impulse away and slightly up, velocity clamped to
         // ±8 x and ±4 y.

@@ -42,8 +42,6 @@ public class EnemyCollision : MonoBehaviour
             if ((other.gameObject.tag == "HitBox" && other.gameObject.transform.parent.gameObject.tag == "Player")
             || (other.gameObject.tag == "HitBox" && other.GetComponentInParent<CharacterStats>().GetIsControlled())) {
                 if (hitTimerCounter <= 0f) {
-                    // Several coroutines can start in the same frame before the counter is set, so
-                    // one contact window may deal more than one hit.
                     StartCoroutine(takeDamage(other));
                 }
             }
@@ -65,9 +63,11 @@ public class EnemyCollision : MonoBehaviour
     /// </summary>
     private IEnumerator takeDamage(Collider2D collider) {
         Rigidbody2D rb = collider.GetComponentInParent<Rigidbody2D>();
-        // Waits out whatever cooldown remains; at zero it continues on the next frame.
-        yield return new WaitForSeconds(hitTimerCounter);
+        // Waits out whatever cooldown remains; at zero it continues on the next frame. The cooldown
+        // is set before the wait, so contact in the meantime starts no second hit.
+        float wait = hitTimerCounter;
         hitTimerCounter = hitTimer;
+        yield return new WaitForSeconds(wait);
         // Only the horizontal offset is used, so the push points away from this enemy regardless
         // of height.
         Vector2 force = new Vector2(collider.transform.position.x - transform.position.x, 0);
