@@ -49,7 +49,7 @@ public static class Level
         GameObject projectile = Engine.Prefab(Body("GhostProjectile", "Untagged", 0, 0, 0f));
         projectile.AddComponent<CircleCollider2D>().Set("isTrigger", true).radius = 0.1f;
         projectile.AddComponent<GhostProjectile>();
-        Ghost = Enemy("Ghost", 20, 2f, 0f, 1f, 0f, true);
+        Ghost = Enemy("Ghost", 20, 2f, 0f, 0.5f, 0f, true);
         Ghost.AddComponent<GhostActions>().Set("ghostProjectile", projectile).Set("playerRangeCollider", Range(Child(Ghost, "Range", 0, 0), 6f));
         Ghost.AddComponent<GhostAI>().Set("target", Hero.transform);
         Ghost.AddComponent<AIPath>().endReachedDistance = 3f;
