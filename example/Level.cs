@@ -76,7 +76,7 @@ public static class Level
         boss.AddComponent<AIPath>();
         boss.AddComponent<AIDestinationSetter>();
         boss.AddComponent<Seeker>();
-        boss.AddComponent<BossAI>().Set("attackInterval", 2f).Set("maxHealth", 3f).Set("player", Hero).Set("deathObject", vfx);
+        boss.AddComponent<BossAI>().Set("moveSpeed", 2f).Set("attackInterval", 2f).Set("maxHealth", 3f).Set("player", Hero).Set("deathObject", vfx);
         Child(boss, "HitBox", 0, 0).AddComponent<CapsuleCollider2D>().Set("isTrigger", true).Set("size", new Vector2(1.4f, 1.4f))
             .gameObject.AddComponent<BossCollision>();
 
