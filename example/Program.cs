@@ -62,24 +62,31 @@ public static class Program
         }
     }
 
-    /// <summary>The controlled body, the hero's health and label, the boss, and the bodies nearby.</summary>
+    /// <summary>The controlled body, the hero's health and label, the boss and its bar, the bodies and shots nearby.</summary>
     private static string Status()
     {
         string text = "frame " + Time.frameCount + ": ";
         PlayerController hero = UnityEngine.Object.FindFirstObjectByType<PlayerController>();
         if (hero == null) return text + "scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-        GameObject current = hero.GetComponent<CharacterHandler>().GetCurCharacter();
+        GameObject current = hero.GetComponent<CharacterHandler>().GetCurCharacter() ?? hero.gameObject;
         text += current.name + " at " + (Vector2)current.transform.position + ", hero health " + hero.GetComponent<CharacterStats>().GetCurrentHealth();
         TMPro.TextMeshProUGUI label = Level.Label.GetComponent<TMPro.TextMeshProUGUI>();
         if (label.enabled) text += " (label " + label.text + ")";
         BossAI boss = UnityEngine.Object.FindFirstObjectByType<BossAI>();
         if (boss != null) text += ", boss at " + (Vector2)boss.transform.position + " health " + boss.GetHealth();
+        if (Level.BossBar.activeInHierarchy) text += " (bar " + Level.BossBar.GetComponent<UnityEngine.UI.Slider>().value + ")";
+        int effects = UnityEngine.Object.FindObjectsByType<BossDeathVFX>(FindObjectsSortMode.None).Length;
+        if (effects > 0) text += ", " + effects + " death effects";
         if (PauseMenu.GameIsPaused) text += ", paused";
         foreach (CharacterStats body in UnityEngine.Object.FindObjectsByType<CharacterStats>(FindObjectsSortMode.None))
         {
             if (body.gameObject == current || body.gameObject == hero.gameObject) continue;
             if (Vector2.Distance(body.transform.position, current.transform.position) < 15f)
                 text += " | " + body.name + " at " + (Vector2)body.transform.position + " health " + body.GetCurrentHealth();
+        }
+        foreach (GhostProjectile shot in UnityEngine.Object.FindObjectsByType<GhostProjectile>(FindObjectsSortMode.None))
+        {
+            if (Vector2.Distance(shot.transform.position, current.transform.position) < 15f) text += " | shot at " + (Vector2)shot.transform.position;
         }
         return text;
     }
