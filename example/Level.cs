@@ -29,9 +29,9 @@ public static class Level
         Solid("WallLeft", -8, 5, 1, 20);
         Solid("WallRight", 100, 5, 1, 20);
 
-        Hero = Body("Hero", "Player", 0, 0.4f, 1f);
+        Hero = Body("Hero", "Player", 0, 0.4f, 5f);
         Hero.AddComponent<CircleCollider2D>().radius = 0.4f;
-        Hero.AddComponent<CharacterStats>().Set("moveSpeed", 5f).Set("jumpForce", 350f).Set("baseHealth", 10f);
+        Hero.AddComponent<CharacterStats>().Set("moveSpeed", 5f).Set("jumpForce", 450f).Set("baseHealth", 10f);
         Hero.AddComponent<PlayerActions>();
         var swapRange = Child(Hero, "SwapRange", 0, 0).AddComponent<CircleCollider2D>();
         swapRange.isTrigger = true;

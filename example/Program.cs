@@ -13,6 +13,8 @@ using UnityEngine;
 public static class Program
 {
     private static bool quit;
+    private static float peak;
+    private static GameObject peakBody;
 
     public static void Main()
     {
@@ -23,6 +25,7 @@ public static class Program
         {
             string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
             if (words.Length == 0) continue;
+            peakBody = null;
             if (words[0] == "click" && words.Length == 2)
             {
                 Click(words[1]);
@@ -49,7 +52,13 @@ public static class Program
             }
             else Input.SetAxis(pair[0], float.Parse(pair[1], CultureInfo.InvariantCulture));
         }
-        for (int i = int.Parse(words[0]); i > 0 && !quit; i--) Engine.Step();
+        GameObject body = peakBody = Controlled();
+        peak = body == null ? 0f : body.transform.position.y;
+        for (int i = int.Parse(words[0]); i > 0 && !quit; i--)
+        {
+            Engine.Step();
+            if (body != null && body == Controlled()) peak = Math.Max(peak, body.transform.position.y);
+        }
         Input.SetAxis("Horizontal", 0f);
         Input.SetAxis("Vertical", 0f);
     }
@@ -62,14 +71,24 @@ public static class Program
         }
     }
 
-    /// <summary>The controlled body, the hero's health and label, the boss and its bar, the bodies and shots nearby.</summary>
+    /// <summary>The body under control: the hero or the enemy it has taken over.</summary>
+    private static GameObject Controlled()
+    {
+        PlayerController hero = UnityEngine.Object.FindFirstObjectByType<PlayerController>();
+        if (hero == null) return null;
+        return hero.GetComponent<CharacterHandler>().GetCurCharacter() ?? hero.gameObject;
+    }
+
+    /// <summary>The controlled body, its highest point over the line's frames, the hero's health and label, the boss and its bar, the bodies and shots nearby.</summary>
     private static string Status()
     {
         string text = "frame " + Time.frameCount + ": ";
+        GameObject current = Controlled();
+        if (current == null) return text + "scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
         PlayerController hero = UnityEngine.Object.FindFirstObjectByType<PlayerController>();
-        if (hero == null) return text + "scene " + UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-        GameObject current = hero.GetComponent<CharacterHandler>().GetCurCharacter() ?? hero.gameObject;
-        text += current.name + " at " + (Vector2)current.transform.position + ", hero health " + hero.GetComponent<CharacterStats>().GetCurrentHealth();
+        text += current.name + " at " + (Vector2)current.transform.position;
+        if (current == peakBody && peak > current.transform.position.y + 0.05f) text += " (rose to y " + peak.ToString("F2") + ")";
+        text += ", hero health " + hero.GetComponent<CharacterStats>().GetCurrentHealth();
         TMPro.TextMeshProUGUI label = Level.Label.GetComponent<TMPro.TextMeshProUGUI>();
         if (label.enabled) text += " (label " + label.text + ")";
         BossAI boss = UnityEngine.Object.FindFirstObjectByType<BossAI>();

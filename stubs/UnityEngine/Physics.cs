@@ -201,7 +201,7 @@ namespace UnityEngine
                     else
                     {
                         p.y += back;
-                        if (move < 0) v.x = Math.Sign(v.x) * Math.Max(0f, Math.Abs(v.x) - Friction * -gravity.y * body.gravityScale * dt);
+                        if (move < 0) v.x = Math.Sign(v.x) * Math.Max(0f, Math.Abs(v.x) - Friction * -gravity.y * dt);
                         v.y = 0f;
                     }
                     body.transform.position = p;
