@@ -86,7 +86,6 @@ namespace UnityEngine.UI
 {
     public class Slider : Behaviour
     {
-        public float minValue;
         public float maxValue = 1f;
         public float value;
     }

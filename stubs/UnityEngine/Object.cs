@@ -44,7 +44,7 @@ namespace UnityEngine
         public override string ToString() => name;
     }
 
-    public enum FindObjectsSortMode { None, InstanceID }
+    public enum FindObjectsSortMode { None }
 
     public class GameObject : Object
     {
@@ -245,7 +245,6 @@ namespace UnityEngine
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void SetTrigger(string name) => parameters[name] = true;
         public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is true;
-        public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
     }
 
     /// <summary>An orthographic camera over a 1920 x 1080 screen.</summary>

@@ -20,7 +20,6 @@ namespace UnityEngine
         public bool simulated = true;
         internal Vector2 force;
 
-        public float linearVelocityX { get => linearVelocity.x; set => linearVelocity.x = value; }
         public float linearVelocityY { get => linearVelocity.y; set => linearVelocity.y = value; }
         public Vector2 position { get => transform.position; set => transform.position = new Vector3(value.x, value.y, transform.position.z); }
 
