@@ -123,7 +123,7 @@ public class LevelTests
         Assert.Equal(60f, spawned.transform.position.x, 0);
         Play.Frames(30);
         Play.Frames(1, KeyCode.E);
-        Assert.Equal(1, System.Array.FindAll(Object.FindObjectsByType<SlimeActions>(FindObjectsSortMode.None), s => s.name == "DoorSlime(Clone)").Length);
+        Assert.Single(Object.FindObjectsByType<SlimeActions>(FindObjectsSortMode.None), s => s.name == "DoorSlime(Clone)");
     }
 
     [Fact]
