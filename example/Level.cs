@@ -108,7 +108,7 @@ public static class Level
     /// <summary>A slime on the ground at x, with its range trigger.</summary>
     private static GameObject Slimy(string name, float x)
     {
-        GameObject slime = Enemy(name, x, 0.4f, 1f, 3f, 300f, false);
+        GameObject slime = Enemy(name, x, 0.4f, 3f, 3f, 300f, false);
         slime.AddComponent<SlimeActions>().Set("playerRangeCollider", Range(Child(slime, "Range", 0, 0), 5f));
         return slime;
     }
