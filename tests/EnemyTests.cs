@@ -50,9 +50,7 @@ public class EnemyTests
         Assert.Equal(0, Leaps(100));
 
         Play.From(7);
-        Stats(Level.Slime).SetCurrentHealth(0);
-        Play.Frames(1);
-        Play.Frames(1, KeyCode.Tab);
+        Play.TakeOver(Level.Slime);
         Assert.Equal(0, Leaps(100));
     }
 
@@ -84,9 +82,7 @@ public class EnemyTests
         Assert.Null(Object.FindFirstObjectByType<GhostProjectile>());
 
         Play.From(19);
-        Stats(Level.Ghost).SetCurrentHealth(0);
-        Play.Frames(1);
-        Play.Frames(1, KeyCode.Tab);
+        Play.TakeOver(Level.Ghost);
         Play.Frames(200);
         Assert.Null(Object.FindFirstObjectByType<GhostProjectile>());
     }
@@ -96,9 +92,7 @@ public class EnemyTests
     {
         Play.From(33);
         Level.Ghost.transform.position = new Vector3(33, 0.6f);
-        Stats(Level.Ghost).SetCurrentHealth(0);
-        Play.Frames(1);
-        Play.Frames(80, KeyCode.Tab);
+        Play.TakeOver(Level.Ghost, 80);
         Input.SetMousePosition(new Vector3(x, y));
         Play.Frames(1, KeyCode.F);
         return Object.FindFirstObjectByType<GhostProjectile>();
@@ -150,9 +144,7 @@ public class EnemyTests
     public void ControlledEnemyHurtsOtherEnemiesNotTheHero()
     {
         Play.From(7);
-        Stats(Level.Slime).SetCurrentHealth(0);
-        Play.Frames(1);
-        Play.Frames(1, KeyCode.Tab);
+        Play.TakeOver(Level.Slime);
         Level.Slime.transform.position = new Vector3(35.6f, 0.4f);
         Play.Frames(10);
         Assert.Equal(0f, Stats(Level.Walker).GetCurrentHealth());
@@ -173,9 +165,7 @@ public class EnemyTests
         Assert.Equal("Enemy", Level.Walker.tag);
 
         Play.From(35);
-        Stats(Level.Walker).SetCurrentHealth(0);
-        Play.Frames(1);
-        Play.Frames(1600, KeyCode.Tab);
+        Play.TakeOver(Level.Walker, 1600);
         Assert.True(Level.Walker.activeSelf, "the timer waits while controlled");
     }
 }

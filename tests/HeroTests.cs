@@ -79,9 +79,7 @@ public class HeroTests
         Play.Frames(1, KeyCode.Tab);
         Assert.Same(Level.Hero, handler.GetCurCharacter());
 
-        Stats(Level.Slime).SetCurrentHealth(0);
-        Play.Frames(1);
-        Play.Frames(1, KeyCode.Tab);
+        Play.TakeOver(Level.Slime);
         Assert.Same(Level.Slime, handler.GetCurCharacter());
         Assert.False(Level.Hero.Get<SpriteRenderer>().enabled);
         Assert.Same(Level.Slime.transform, Level.Hero.transform.parent);
@@ -105,24 +103,18 @@ public class HeroTests
     public void TakenOverBodiesMoveByTheirOwnActions()
     {
         Play.From(29);
-        Stats(Level.Flyer).SetCurrentHealth(0);
-        Play.Frames(1);
-        Play.Frames(1, KeyCode.Tab);
+        Play.TakeOver(Level.Flyer);
         Play.Hold("Vertical", 1f, 25);
         Assert.True(Level.Flyer.transform.position.y > 2f, "the flying enemy rises");
 
         Play.From(35);
-        Stats(Level.Walker).SetCurrentHealth(0);
-        Play.Frames(1);
-        Play.Frames(1, KeyCode.Tab);
+        Play.TakeOver(Level.Walker);
         Play.Hold("Horizontal", 1f, 25);
         Assert.True(Level.Walker.transform.position.x > 37f, "the walking enemy walks");
 
         Play.From(16);
         Level.Ghost.transform.position = new Vector3(17, 0.4f);
-        Stats(Level.Ghost).SetCurrentHealth(0);
-        Play.Frames(1);
-        Play.Frames(1, KeyCode.Tab);
+        Play.TakeOver(Level.Ghost);
         Play.Frames(100);
         Input.SetMousePosition(new Vector3(960, 1080));
         Play.Frames(1, KeyCode.F);

@@ -28,5 +28,13 @@ static class Play
         Engine.Step(2);
     }
 
+    /// <summary>Kills the enemy, then presses Tab beside it and plays the frames.</summary>
+    public static void TakeOver(GameObject enemy, int frames = 1)
+    {
+        enemy.GetComponent<CharacterStats>().SetCurrentHealth(0);
+        Frames(1);
+        Frames(frames, KeyCode.Tab);
+    }
+
     public static T Get<T>(this GameObject go) => go.GetComponent<T>();
 }

@@ -40,8 +40,6 @@ namespace UnityEngine
         public static T FindFirstObjectByType<T>() where T : Object => Engine.Components<T>().FirstOrDefault();
 
         public static T[] FindObjectsByType<T>(FindObjectsSortMode sortMode) where T : Object => Engine.Components<T>().ToArray();
-
-        public override string ToString() => name;
     }
 
     public enum FindObjectsSortMode { None }
