@@ -78,13 +78,12 @@ public class BossAI : MonoBehaviour
             isDead = true;
             animator.SetBool("IsDead", isDead);
             StartCoroutine(HandleDeath());
-            // Death effects spawn about every 0.2 s, each up to 0.5 units from the boss. The +=
-            // also moves the boss itself by that offset.
+            // Death effects spawn about every 0.2 s, each up to 0.5 units from the boss.
             if (explodeTimer <= 0)
             {
                 explodeTimer = explosionOffset;
                 Vector3 explosionPos = Random.insideUnitCircle * 0.5f;
-                Instantiate(deathObject, transform.position += explosionPos, transform.rotation);
+                Instantiate(deathObject, transform.position + explosionPos, transform.rotation);
             }
         }
 

@@ -47,8 +47,9 @@ public class BossDoor : MonoBehaviour
 
     private void FixedUpdate()
     {
-        // playerInRange is only ever set true, so once the player has entered, it stays true.
+        // Found again each step, so range is lost once the player leaves.
         Physics2D.OverlapCollider(interactRange, colliders);
+        playerInRange = false;
         foreach (var collider in colliders)
         {
             if (collider.CompareTag("Player"))

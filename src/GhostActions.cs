@@ -27,6 +27,7 @@ public class GhostActions : MonoBehaviour, Action {
     private AIPath aiPath;
     private Rigidbody2D rb;
     private const float attack_cooldown = 1.6f;
+    private bool firePressed;
 
     AIDestinationSetter setter;
 
@@ -43,8 +44,15 @@ public class GhostActions : MonoBehaviour, Action {
     }
 
     private void Update() {
-        // Pathing runs only while the player is in range; otherwise the ghost holds still.
-        if (!playerInRange) {
+        // F is latched here and consumed in FixedUpdate, because GetKeyDown is true for one
+        // rendered frame only and could fall between physics steps.
+        if (Input.GetKeyDown(KeyCode.F)) {
+            firePressed = true;
+        }
+
+        // Pathing runs only while the player is in range and the ghost is not lying dead; otherwise
+        // the ghost holds still.
+        if (!playerInRange || (ghostStats.GetIsDead() && !ghostStats.GetIsControlled())) {
             aiPath.enabled = false;
             return;
         }
@@ -89,11 +97,10 @@ public class GhostActions : MonoBehaviour, Action {
             Attack();
         }
 
-        // GetKeyDown is read in FixedUpdate, so a press made on a frame with no physics step can
-        // be missed.
-        if (Input.GetKeyDown(KeyCode.F) && ghostStats.GetIsControlled() && attackCD <= 0) {
+        if (firePressed && ghostStats.GetIsControlled() && attackCD <= 0) {
             Attack();
         }
+        firePressed = false;
 
         animator.SetFloat("MoveSpeed", Mathf.Abs(aiPath.velocity.x));
 
@@ -196,9 +203,9 @@ public class GhostActions : MonoBehaviour, Action {
     }
 
     private void OnTriggerExit2D(Collider2D collider) {
-        // Clears range only when the collider leaving is tagged Player, while entry is detected by
-        // the player's HitBox child.
-        if (collider.gameObject.CompareTag("Player")) {
+        // Clears range when the player's body or its HitBox child, which entry is detected by,
+        // leaves.
+        if (collider.gameObject.CompareTag("Player") || (collider.gameObject.CompareTag("HitBox") && collider.transform.parent.CompareTag("Player"))) {
             playerInRange = false;
         }
     }

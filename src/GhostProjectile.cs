@@ -46,6 +46,8 @@ public class GhostProjectile : MonoBehaviour
             animator.SetTrigger("Hit");
             StartCoroutine(DisableProjectile());
             travelling = false;
+            // Spent: it hits nothing more while the hit plays out.
+            GetComponent<Collider2D>().enabled = false;
             // The hit object or one of its parents must have CharacterStats and a Rigidbody2D.
             CharacterStats otherStats = other.gameObject.GetComponentInParent<CharacterStats>();
             otherStats.SetCurrentHealth(otherStats.GetCurrentHealth() - 1);
@@ -67,6 +69,8 @@ public class GhostProjectile : MonoBehaviour
             animator.SetTrigger("Hit");
             StartCoroutine(DisableProjectile());
             travelling = false;
+            // Spent: it hits nothing more while the hit plays out.
+            GetComponent<Collider2D>().enabled = false;
         }
     }
 

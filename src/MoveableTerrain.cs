@@ -43,10 +43,10 @@ public class MoveableTerrain : MonoBehaviour
         // OverlapCollider clears and refills the list on each call.
         Physics2D.OverlapCollider(interactRange, colliders);
 
+        // Found again each step, so range is lost once the player leaves.
+        playerInRange = false;
         foreach (Collider2D col in colliders) {
             if (col.CompareTag("Player")) {
-                // Nothing ever sets this back to false, so once the player has entered, range
-                // stays true.
                 playerInRange = true;
             }
         }

@@ -46,8 +46,8 @@ public class NonFlyable : MonoBehaviour, Action {
         if (hor < 0 && facingRight) {
             Flip();
         }
-        // Adds current y velocity as a force, so a moving body receives an extra vertical push.
-        rb.AddForce(new Vector2(hor * (moveSpeed/2), rb.linearVelocity.y));
+        // A horizontal force only; the vertical motion is left to physics.
+        rb.AddForce(new Vector2(hor * (moveSpeed/2), 0));
     }
 
 

@@ -52,6 +52,8 @@ public class PauseMenu : MonoBehaviour
         // Assumes the menu scene sits just before this one in the build order; at index 0 the
         // result is -1.
         SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex - 1);
+        // As in Unstuck, Resume brings time scale back to 1 and clears the paused flag.
+        Resume();
     }
 
     public void Quit()

@@ -78,7 +78,7 @@ public class PlayerActions : MonoBehaviour, Action {
         if (hor < 0 && facingRight) {
             Flip();
         }
-        rb.AddForce(new Vector2(hor * (moveSpeed / 2), rb.linearVelocity.y));
+        rb.AddForce(new Vector2(hor * (moveSpeed / 2), 0));
     }
 
 

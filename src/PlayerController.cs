@@ -55,6 +55,7 @@ public class PlayerController : MonoBehaviour
                 swapped = true;
                 curChar = handler.GetCurCharacter();
                 curStats = curChar.GetComponent<CharacterStats>();
+                break;
             }
         }
 

@@ -25,6 +25,7 @@ public class SlimeActions : MonoBehaviour, Action
     /// </summary>
     private float attackCD = 1.3f;
     private const float attack_cooldown = 1.3f;
+    private bool attackPressed;
 
     private Rigidbody2D rb;
     private Transform hitboxTransform;
@@ -41,6 +42,16 @@ public class SlimeActions : MonoBehaviour, Action
         rb = GetComponent<Rigidbody2D>();
         hitboxTransform = gameObject.transform.Find("HitBox");
         hitboxObject = hitboxTransform.gameObject;
+    }
+
+    private void Update()
+    {
+        // R is latched here and consumed in FixedUpdate, because GetKeyDown is true for one
+        // rendered frame only and could fall between physics steps.
+        if (Input.GetKeyDown(KeyCode.R))
+        {
+            attackPressed = true;
+        }
     }
 
     public void FixedUpdate()
@@ -80,10 +91,11 @@ public class SlimeActions : MonoBehaviour, Action
         animator.SetBool("IsControlled", slimeStats.GetIsControlled());
         // R attacks only while controlled; the automatic attack above is blocked for controlled or
         // dead slimes.
-        if (Input.GetKeyDown(KeyCode.R) && slimeStats.GetIsControlled())
+        if (attackPressed && slimeStats.GetIsControlled())
         {
             Attack();
         }
+        attackPressed = false;
     }
 
     public void Move(float moveSpeed, Rigidbody2D rb)
@@ -137,7 +149,7 @@ public class SlimeActions : MonoBehaviour, Action
         }
         // Uses force at half speed rather than setting velocity, so momentum already present is
         // kept.
-        rb.AddForce(new Vector2(horizontalInput * (moveSpeed / 2), rb.linearVelocity.y));
+        rb.AddForce(new Vector2(horizontalInput * (moveSpeed / 2), 0));
     }
     public void Flip()
     {
@@ -238,9 +250,9 @@ public class SlimeActions : MonoBehaviour, Action
 
     private void OnTriggerExit2D(Collider2D collider)
     {
-        // Range is cleared only for a Player-tagged collider, but entry came from its HitBox
-        // child, so the two tags must both reach this trigger.
-        if (collider.gameObject.CompareTag("Player"))
+        // Range is cleared when the player's body or its HitBox child, which entry came from,
+        // leaves.
+        if (collider.gameObject.CompareTag("Player") || (collider.gameObject.CompareTag("HitBox") && collider.transform.parent.CompareTag("Player")))
         {
             playerInRange = false;
         }

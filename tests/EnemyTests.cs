@@ -94,7 +94,7 @@ public class EnemyTests
         Level.Ghost.transform.position = new Vector3(33, 0.6f);
         Play.TakeOver(Level.Ghost, 80);
         Input.SetMousePosition(new Vector3(x, y));
-        Play.Frames(1, KeyCode.F);
+        Play.Frames(2, KeyCode.F);
         return Object.FindFirstObjectByType<GhostProjectile>();
     }
 

@@ -117,7 +117,7 @@ public class HeroTests
         Play.TakeOver(Level.Ghost);
         Play.Frames(100);
         Input.SetMousePosition(new Vector3(960, 1080));
-        Play.Frames(1, KeyCode.F);
+        Play.Frames(2, KeyCode.F);
         GhostProjectile shot = Object.FindFirstObjectByType<GhostProjectile>();
         Vector3 start = shot.transform.position;
         Play.Frames(35);

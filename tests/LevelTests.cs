@@ -102,11 +102,16 @@ public class LevelTests
         Assert.Equal(9f, HeroStats.GetCurrentHealth());
     }
 
-    /// <summary>E out of range leaves the object where it is; E in range slides it to targetY.</summary>
+    /// <summary>
+    /// E out of range, after the hero has left it, leaves the object where it is; E in range slides
+    /// it to targetY.
+    /// </summary>
     private static void SlidesWithTheHeroInRange(System.Func<GameObject> moved, float outsideX, float insideX, float targetY)
     {
-        Play.From(outsideX);
+        Play.From(insideX);
         float startY = moved().transform.position.y;
+        Level.Hero.transform.position = new Vector3(outsideX, 0.4f);
+        Play.Frames(2);
         Play.Frames(10, KeyCode.E);
         Assert.Equal(startY, moved().transform.position.y);
         Level.Hero.transform.position = new Vector3(insideX, 0.4f);
@@ -169,9 +174,12 @@ public class LevelTests
         Application.quitting -= onQuit;
         Assert.True(quit);
 
+        Play.Frames(1, KeyCode.Escape);
         Object.FindFirstObjectByType<PauseMenu>().Menu();
         Play.Frames(1);
         Assert.Equal(0, SceneManager.GetActiveScene().buildIndex);
+        Assert.Equal(1f, Time.timeScale);
+        Assert.False(PauseMenu.GameIsPaused);
         Assert.Null(Object.FindFirstObjectByType<PlayerController>());
     }
 
