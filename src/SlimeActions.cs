@@ -23,7 +23,7 @@ public class SlimeActions : MonoBehaviour, Action
     /// <summary>
     /// Starts at the full cooldown so a slime cannot attack in its first 1.3 seconds.
     /// </summary>
-    private float attackCD = 1.3f;
+    private float attackCD = attack_cooldown;
     private const float attack_cooldown = 1.3f;
     private bool attackPressed;
 
@@ -34,7 +34,7 @@ public class SlimeActions : MonoBehaviour, Action
     // Start is called before the first frame update
     public void Start()
     {
-        spriteRenderer = GetComponent<SpriteRenderer>() as SpriteRenderer;
+        spriteRenderer = GetComponent<SpriteRenderer>();
         animator = GetComponent<Animator>();
         facingRight = true;
         slimeStats = GetComponent <CharacterStats>();
@@ -175,9 +175,6 @@ public class SlimeActions : MonoBehaviour, Action
         //calculate attack direction
         if (playerPosition != null)
         {
-            Vector3 slimePos = rb.position;
-            Vector3 playerPos = playerPosition.position;
-
             Vector2 toPlayer = playerPosition.position - transform.position;
             Vector2 horizontalDir = new Vector2(toPlayer.x, 0f);
 
