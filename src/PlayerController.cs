@@ -95,9 +95,6 @@ public class PlayerController : MonoBehaviour
         {
             attackCD -= Time.deltaTime;
         }
-
-        Vector3 cameraPos = cam.transform.position;
-        Vector3 curCharTransform = curChar.transform.position;
     }
 
     private void FixedUpdate()
