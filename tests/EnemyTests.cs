@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 7 to 11: slime, ghost, projectile, contact damage and death.</summary>
+/// <summary>Slime, ghost, projectile, contact damage and death.</summary>
 public class EnemyTests
 {
     private static CharacterStats Stats(GameObject go) => go.Get<CharacterStats>();

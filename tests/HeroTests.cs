@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 1 to 6: the hero's moves, taking over enemies and healing.</summary>
+/// <summary>The hero's moves, taking over enemies and healing.</summary>
 public class HeroTests
 {
     private static Vector3 HeroAt => Level.Hero.transform.position;

@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Jobs 12 to 20: the boss fight, door, terrain, pause menu, game logic, label and camera.</summary>
+/// <summary>The boss fight, door, terrain, pause menu, game logic, label and camera.</summary>
 public class LevelTests
 {
     private static CharacterStats HeroStats => Level.Hero.Get<CharacterStats>();
